@@ -180,5 +180,60 @@ namespace PelnoNor.WordSearch
 				Words.Add( word );
 			}
 		}
+
+		/// <summary>
+		/// Like RectPuzzle's compact format, with HexSize and CornerRadius after the size, and each
+		/// coordinate stored as value + 64 in 7 bits, since hex points can be negative.
+		/// </summary>
+		protected override void DoSaveBaseState( BitWriter writer )
+		{
+			writer.Write( Width, 7 );
+			writer.Write( Height, 7 );
+			writer.Write( HexSize, 7 );
+			writer.Write( CornerRadius, 7 );
+			writer.Write( this.SaveLetters(), System.Text.Encoding.UTF8, 16 );
+
+			writer.Write( Words.Count, 8 );
+			foreach( Word word in Words )
+			{
+				writer.Write( word.Length, 6 );
+
+				foreach( WSCell cell in word.Cells )
+				{
+					var p = (FlatHexPoint) cell.Point;
+					writer.Write( p.X + 64, 7 );
+					writer.Write( p.Y + 64, 7 );
+				}
+			}
+		}
+
+		protected override void DoLoadBaseState( BitReader reader )
+		{
+			this.Width = (int) reader.Read( 7 );
+			this.Height = (int) reader.Read( 7 );
+			this.HexSize = (int) reader.Read( 7 );
+			this.CornerRadius = (int) reader.Read( 7 );
+			string savedLetters = reader.ReadString( System.Text.Encoding.UTF8, 16 );
+			Initialize();
+
+			this.RestoreLetters( savedLetters );
+
+			int wordsCount = (int) reader.Read( 8 );
+			for( int i = 0; i < wordsCount; i++ )
+			{
+				var word = new Word();
+
+				int wordCellsCount = (int) reader.Read( 6 );
+				for( int j = 0; j < wordCellsCount; j++ )
+				{
+					var posX = (int) reader.Read( 7 ) - 64;
+					var posY = (int) reader.Read( 7 ) - 64;
+
+					word.AddCell( Grid[ new FlatHexPoint( posX, posY ) ] );
+				}
+
+				Words.Add( word );
+			}
+		}
 	}
 }
