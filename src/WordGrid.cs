@@ -867,7 +867,7 @@ public abstract class WordGrid<TPuzzle,TPoint> : WordGrid, IGridWorldConverter<L
 
 	public LetterCell WorldPointToCell(Vector3 worldPos)
 	{
-		var point = this.gridMap[worldPos];
+		var point = this.gridMap[transform.InverseTransformPoint(worldPos)];
 		return this.cellGrid.Contains(point) ? this.cellGrid[point] : null;
 	}
 
