@@ -145,7 +145,7 @@ public class GameScene
 
 		root.SetActive(true);
 		// As the slider's scene wiring would: the levels of the groups, the saved difficulty.
-		scene.difficultySlider.levelsDisplayed = 3;
+		scene.difficultySlider.levelsDisplayed = LevelsConfiguration.current.levelGroups[0].sizes.Length;
 		scene.difficultySlider.difficulty = DataManager.current.difficulty;
 		return scene;
 	}
