@@ -64,7 +64,7 @@ namespace UnityEngine
 		public static void OpenURL(string url) => Console.WriteLine("Open URL: " + url);
 	}
 
-	// Kept as JSON in persistentDataPath/PlayerPrefs.json, written on every change, read again when the path changes.
+	// Kept as JSON in persistentDataPath/PlayerPrefs.json, written by Save, read again when the path changes.
 	public static class PlayerPrefs
 	{
 		static string _file;
@@ -86,18 +86,11 @@ namespace UnityEngine
 
 		static string Get(string key) => Values.TryGetValue(key, out var v) ? v : null;
 
-		static void Set(string key, string value)
-		{
-			Values[key] = value;
-			Save();
-		}
+		static void Set(string key, string value) => Values[key] = value;
 
-		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static int GetInt(string key, int defaultValue = 0) => Get(key) is string v ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Get(key) is string v ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Get(key) ?? defaultValue;
 		public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-		public static void SetFloat(string key, float value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, value);
 		public static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values));
 	}
