@@ -40,7 +40,7 @@ public class GameOverScreen : TweenSlideGUIScreen
 		// seconds.
 		_newTimeSeconds = Mathf.RoundToInt(myParam.ElapsedTime);
 		string newTimeString = string.Format("<color=#{0}>{1}</color>", newTimeColor.HexValue(), _newTimeSeconds);
-		List<float> bestTimes = DataManager.current.GetBestTimes(myParam.LevelGroupId, DataManager.current.difficulty);
+		List<float> bestTimes = DataManager.current.GetBestTimes(myParam.LevelGroupId, myParam.Difficulty);
 
 		this.textSolvedIn.text = string.Format(I2.Loc.ScriptLocalization.Format.Solved_Puzzle_In, newTimeString);
 		for (int i = 0; i < this.listBestTimes.childCount; i++) {
@@ -106,6 +106,7 @@ public class GameOverScreen : TweenSlideGUIScreen
 	public sealed class Parameter
 	{
 		public string LevelGroupId;
+		public int Difficulty;
 		public float ElapsedTime;
 	}
 

@@ -211,7 +211,7 @@ public class GameScreen : TweenSlideGUIScreen
 		App.current.CaptureShareScreenshot();
 
 		ScreenNavigator.current.nextScreenReplacesCurrent = true;
-		ScreenNavigator.current.GoToScreen<GameOverScreen>(new GameOverScreen.Parameter {LevelGroupId = wordGrid.levelGroupId, ElapsedTime = elapsedTime});
+		ScreenNavigator.current.GoToScreen<GameOverScreen>(new GameOverScreen.Parameter {LevelGroupId = wordGrid.levelGroupId, Difficulty = wordGrid.difficulty, ElapsedTime = elapsedTime});
 	}
 
 	#region Nested Types

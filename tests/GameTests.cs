@@ -280,12 +280,12 @@ public class GameScreenTests : SceneTest
 	}
 
 	[Fact]
-	public void BackAndResume_RestoreTheGame()
+	public void BackAndResume_RestoreTheGame_AndItsBestTimes()
 	{
-		Run("play", "wait 2", "hint", "wait 5");
+		Run("difficulty 2", "play", "wait 2", "hint", "wait 5");
 		var letters = Letters();
 		var found = FoundWords();
-		Run("back");
+		Run("back", "difficulty 1");
 		Assert.True(On(driver.scene.mainScreen));
 		Assert.True(driver.scene.buttonResume.interactable);
 		DataManager.current.LoadSavedGame(out _, out _, out float time);
@@ -293,6 +293,10 @@ public class GameScreenTests : SceneTest
 		Assert.Equal(letters, Letters());
 		Assert.Equal(found, FoundWords());
 		Assert.InRange(GridManager.current.currentWordGrid.timer.elapsedTime, time, time + Driver.SettleTime + 0.5f);
+		// The resumed grid's difficulty, not the one chosen since, keys its best times.
+		Solve();
+		int best = Mathf.RoundToInt(DataManager.current.GetBestTimes("classic", 1).Single());
+		Assert.Equal(best + " seconds", driver.scene.gameOverScreen.listBestTimes.GetChild(0).GetComponent<Text>().text);
 	}
 }
 
