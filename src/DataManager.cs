@@ -55,7 +55,10 @@ public class DataManager : MonoBehaviour
 		{
 			_soundsEnabled = value;
 			Store("soundsEnabled", value ? 1 : 0);
-			SoundStatusChanged?.Invoke();
+			if (SoundStatusChanged != null)
+			{
+				SoundStatusChanged();
+			}
 		}
 	}
 
@@ -67,7 +70,10 @@ public class DataManager : MonoBehaviour
 			_language = value;
 			Store("language", value);
 			I2.Loc.LocalizationManager.CurrentLanguageCode = value;
-			LanguageChanged?.Invoke();
+			if (LanguageChanged != null)
+			{
+				LanguageChanged();
+			}
 		}
 	}
 
@@ -80,7 +86,10 @@ public class DataManager : MonoBehaviour
 	{
 		_fontIndex = (_fontIndex + 1) % fonts.Length;
 		Store("font", _fontIndex);
-		FontChanged?.Invoke();
+		if (FontChanged != null)
+		{
+			FontChanged();
+		}
 	}
 
 	/// <summary>
@@ -151,13 +160,15 @@ public class DataManager : MonoBehaviour
 	/// </summary>
 	public void SaveGame(string levelGroupId, int difficulty, WSPuzzle puzzle, float time)
 	{
-		ES2Writer writer = ES2Writer.Create(savedGamePath);
-		writer.Write(levelGroupId);
-		writer.Write(difficulty);
-		writer.Write(puzzle.GetType().FullName);
-		writer.Write(time);
-		puzzle.SaveGame(writer);
-		writer.Save();
+		using (ES2Writer writer = ES2Writer.Create(savedGamePath))
+		{
+			writer.Write(levelGroupId);
+			writer.Write(difficulty);
+			writer.Write(puzzle.GetType().FullName);
+			writer.Write(time);
+			puzzle.SaveGame(writer);
+			writer.Save();
+		}
 	}
 
 	/// <summary>
@@ -173,12 +184,14 @@ public class DataManager : MonoBehaviour
 			return null;
 		}
 
-		ES2Reader reader = ES2Reader.Create(savedGamePath);
-		levelGroupId = reader.Read<string>();
-		difficulty = reader.Read<int>();
-		Type puzzleType = Type.GetType(reader.Read<string>());
-		time = reader.Read<float>();
-		return WSPuzzle.RestoreSavedGame(reader, puzzleType);
+		using (ES2Reader reader = ES2Reader.Create(savedGamePath))
+		{
+			levelGroupId = reader.Read<string>();
+			difficulty = reader.Read<int>();
+			Type puzzleType = Type.GetType(reader.Read<string>());
+			time = reader.Read<float>();
+			return WSPuzzle.RestoreSavedGame(reader, puzzleType);
+		}
 	}
 
 	public bool HasSavedGame()

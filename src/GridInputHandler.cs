@@ -44,18 +44,24 @@ public class GridInputHandler : MonoBehaviour
 			_dragged = _dragging = false;
 			_lastPos = pos;
 			_pressedCell = WorldPointToCell(pos, false);
-			if (_pressedCell != null)
-				Tapped?.Invoke(_pressedCell);
+			if (_pressedCell != null && Tapped != null)
+				Tapped(_pressedCell);
 		}
 		else if (_pressed && Input.GetMouseButtonUp(0))
 		{
 			_pressed = false;
 			if (_dragged)
-				DragFinished?.Invoke();
+			{
+				if (DragFinished != null)
+					DragFinished();
+			}
 			else if (_pressedCell == null)
-				ClickedOutside?.Invoke(pos);
-			else if (enableClicks)
-				Clicked?.Invoke(_pressedCell);
+			{
+				if (ClickedOutside != null)
+					ClickedOutside(pos);
+			}
+			else if (enableClicks && Clicked != null)
+				Clicked(_pressedCell);
 		}
 		else if (_pressed && _pressedCell != null && Input.GetMouseButton(0))
 		{
@@ -63,13 +69,13 @@ public class GridInputHandler : MonoBehaviour
 			if (!_dragged && WorldPointToCell(pos, false) != _pressedCell)
 			{
 				_dragged = true;
-				_dragging = DragStarted?.Invoke(_pressedCell) == true;
+				_dragging = DragStarted != null && DragStarted(_pressedCell);
 			}
 
 			if (_dragging && pos != _lastPos)
 			{
 				_lastPos = pos;
-				_dragging = Dragging?.Invoke(_pressedCell, pos) != true;
+				_dragging = Dragging == null || !Dragging(_pressedCell, pos);
 			}
 		}
 	}

@@ -27,12 +27,14 @@ public class GridManager : MonoBehaviour
 
 	public void GenerateNewGrid()
 	{
-		GridGenerationStarted?.Invoke();
+		if (GridGenerationStarted != null)
+		{
+			GridGenerationStarted();
+		}
 
 		DataManager data = DataManager.current;
 		LevelsConfiguration.LevelGroupInfo group = LevelsConfiguration.current.GetLevelGroup(data.levelGroupId);
-		// Difficulties past the group's sizes take its largest one.
-		Vector3 size = group.sizes[Mathf.Clamp(data.difficulty, 0, group.sizes.Length - 1)];
+		Vector3 size = group.sizes[data.difficulty];
 		WSPuzzle puzzle = group.puzzleKind == LevelsConfiguration.PuzzleKind.Rect
 			? new RectPuzzle((int)size.x, (int)size.y)
 			: (WSPuzzle)new FlatHexPuzzle((int)size.x, (int)size.y, (int)size.z);
@@ -56,7 +58,10 @@ public class GridManager : MonoBehaviour
 			return null;
 		}
 
-		GridGenerationStarted?.Invoke();
+		if (GridGenerationStarted != null)
+		{
+			GridGenerationStarted();
+		}
 		LoadGrid(LevelsConfiguration.current.GetLevelGroup(levelGroupId), difficulty, puzzle, time, true);
 		return currentWordGrid;
 	}
@@ -93,7 +98,10 @@ public class GridManager : MonoBehaviour
 			DataManager.current.SaveGame(group.groupId, difficulty, puzzle, time);
 		}
 
-		GridGenerationFinished?.Invoke(currentWordGrid, resumed);
+		if (GridGenerationFinished != null)
+		{
+			GridGenerationFinished(currentWordGrid, resumed);
+		}
 	}
 
 	private WSLex GetLexicon(string language)

@@ -28,6 +28,7 @@ public class GridTimer : MonoBehaviour
 			return;
 
 		elapsedTime += Time.deltaTime;
-		Tick?.Invoke();
+		if (Tick != null)
+			Tick();
 	}
 }

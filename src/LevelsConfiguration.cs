@@ -21,7 +21,7 @@ public class LevelsConfiguration : MonoBehaviour
 	/// </summary>
 	public LevelGroupInfo GetLevelGroup(string id)
 	{
-		return levelGroups[Math.Max(0, IndexOf(id))];
+		return levelGroups[Mathf.Max(0, IndexOf(id))];
 	}
 
 	public LevelGroupInfo GetLevelGroupAfter(string id)
@@ -31,7 +31,7 @@ public class LevelsConfiguration : MonoBehaviour
 
 	public LevelGroupInfo GetLevelGroupBefore(string id)
 	{
-		return levelGroups[(Math.Max(0, IndexOf(id)) + levelGroups.Length - 1) % levelGroups.Length];
+		return levelGroups[(Mathf.Max(0, IndexOf(id)) + levelGroups.Length - 1) % levelGroups.Length];
 	}
 
 	private int IndexOf(string id)

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Gamelogic.Grids;
@@ -7,7 +6,7 @@ using PelnoNor.WordSearch;
 
 /// <summary>
 /// Places a puzzle's points in the grid's local space, the grid's middle at the origin and cells
-/// spaced cellSize × scale, and answers the path and direction questions of word selection.
+/// spaced cellSize x scale, and answers the path and direction questions of word selection.
 /// </summary>
 public class PuzzleMapHelper<TPoint> : IMap3D<TPoint>
 	where TPoint : IGridPoint<TPoint>, IVectorPoint<TPoint>
@@ -43,8 +42,8 @@ public class PuzzleMapHelper<TPoint> : IMap3D<TPoint>
 		foreach (var point in grid)
 		{
 			var v = Lattice(point);
-			min = new Vector2(Math.Min(min.x, v.x), Math.Min(min.y, v.y));
-			max = new Vector2(Math.Max(max.x, v.x), Math.Max(max.y, v.y));
+			min = new Vector2(Mathf.Min(min.x, v.x), Mathf.Min(min.y, v.y));
+			max = new Vector2(Mathf.Max(max.x, v.x), Mathf.Max(max.y, v.y));
 		}
 
 		_middle = (min + max) / 2f;
@@ -68,7 +67,7 @@ public class PuzzleMapHelper<TPoint> : IMap3D<TPoint>
 			var v = (Vector2)position / _scale + _middle;
 			float fx = IsHex ? v.x / (0.75f * _cellSize.x) : v.x / _cellSize.x;
 			float fy = IsHex ? v.y / _cellSize.y - fx / 2f : v.y / _cellSize.y;
-			int x0 = (int)MathF.Round(fx), y0 = (int)MathF.Round(fy);
+			int x0 = Mathf.RoundToInt(fx), y0 = Mathf.RoundToInt(fy);
 
 			var best = Make(x0, y0);
 			float bestDistance = float.MaxValue;
@@ -152,17 +151,20 @@ public class PuzzleMapHelper<TPoint> : IMap3D<TPoint>
 			}
 		}
 
-		for (int k = (int)MathF.Round(Vector2.Dot(drag, step) / Vector2.Dot(step, step)); k > 0; k--)
+		for (int k = Mathf.RoundToInt(Vector2.Dot(drag, step) / Vector2.Dot(step, step)); k > 0; k--)
 			result.CellPoint = result.CellPoint.Translate(result.Direction);
 
 		return result;
 	}
 
-	// Centre at scale 1 before centring: rect (x·w, y·h), flat hex (x·¾w, (y + x/2)·h).
+	// Centre at scale 1 before centring: rect (x*w, y*h), flat hex (x*3/4*w, (y + x/2)*h).
 	Vector2 Lattice(TPoint point)
 	{
-		if (point is FlatHexPoint hex)
+		if (IsHex)
+		{
+			var hex = (FlatHexPoint)(object)point;
 			return new Vector2(hex.X * 0.75f * _cellSize.x, (hex.Y + hex.X / 2f) * _cellSize.y);
+		}
 
 		var rect = (RectPoint)(object)point;
 		return new Vector2(rect.X * _cellSize.x, rect.Y * _cellSize.y);

@@ -25,7 +25,8 @@ public abstract class WordGrid : MonoBehaviour
 
 	protected void FireGameOver(float time)
 	{
-		GameOver?.Invoke(this, time);
+		if (GameOver != null)
+			GameOver(this, time);
 	}
 
 	public abstract CellScaleInfo ComputeOptimalCellScaleInfo(WSPuzzle puzzle);

@@ -15,18 +15,10 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
-		public static readonly AdSize SmartBanner = new AdSize(0, 0);
-		public readonly int width, height;
-
-		public AdSize(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
+		public static readonly AdSize SmartBanner = new AdSize();
 	}
 
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Bottom }
 
 	public class InterstitialAd
 	{

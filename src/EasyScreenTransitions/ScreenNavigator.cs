@@ -86,7 +86,10 @@ namespace EasyScreenTransitions
 
 		private void ChangeScreen(GUIScreen screen, object parameter, bool isNavBack)
 		{
-			ScreenWillChange?.Invoke(_currentScreen, screen);
+			if (ScreenWillChange != null)
+			{
+				ScreenWillChange(_currentScreen, screen);
+			}
 
 			if (_currentScreen != null)
 			{

@@ -24,8 +24,8 @@ namespace PelnoNor
 
 		public HSBColor(Color color)
 		{
-			float max = Math.Max(color.r, Math.Max(color.g, color.b));
-			float delta = max - Math.Min(color.r, Math.Min(color.g, color.b));
+			float max = Mathf.Max(color.r, Mathf.Max(color.g, color.b));
+			float delta = max - Mathf.Min(color.r, Mathf.Min(color.g, color.b));
 			h = 0f;
 			if (delta > 0f)
 			{
@@ -47,7 +47,7 @@ namespace PelnoNor
 		{
 			float v = Mathf.Clamp01(b);
 			float sat = Mathf.Clamp01(s);
-			float sector = (h - MathF.Floor(h)) * 6f;
+			float sector = (h - Mathf.Floor(h)) * 6f;
 			int i = (int)sector;
 			float f = sector - i;
 			float p = v * (1f - sat);

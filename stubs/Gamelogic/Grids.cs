@@ -20,7 +20,6 @@ namespace Gamelogic.Grids
 
 	public interface IGridPoint<TPoint> : IGridPoint, IEquatable<TPoint> where TPoint : IGridPoint<TPoint>
 	{
-		int DistanceFrom(TPoint other);
 	}
 
 	public interface IVectorPoint<TPoint> where TPoint : IVectorPoint<TPoint>
@@ -49,7 +48,6 @@ namespace Gamelogic.Grids
 		}
 
 		public RectPoint Translate(RectPoint o) { return new RectPoint(X + o.X, Y + o.Y); }
-		public int DistanceFrom(RectPoint o) { return Math.Abs(X - o.X) + Math.Abs(Y - o.Y); }
 		public bool Equals(RectPoint o) { return X == o.X && Y == o.Y; }
 		public override bool Equals(object o) { return o is RectPoint p && Equals(p); }
 		public override int GetHashCode() { return HashCode.Combine(X, Y); }

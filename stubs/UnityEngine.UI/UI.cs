@@ -25,14 +25,13 @@ namespace UnityEngine.UI
 	{
 	}
 
-	// value stays within [minValue, maxValue].
+	// value stays within [0, maxValue].
 	public class Slider : Selectable
 	{
 		float _value, _maxValue = 1f;
 
-		public float minValue { get; set; }
 		public float maxValue { get => _maxValue; set { _maxValue = value; this.value = _value; } }
-		public float value { get => _value; set => _value = Mathf.Clamp(value, minValue, maxValue); }
+		public float value { get => _value; set => _value = Mathf.Clamp(value, 0, maxValue); }
 	}
 
 	public class ScrollRect : Behaviour

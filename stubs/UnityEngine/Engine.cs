@@ -1,6 +1,5 @@
 // Stands in for the Unity player loop: messages, frames, coroutines, cloning (stand-in only API: RunFrame, Reset).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -32,7 +31,7 @@ namespace UnityEngine
 			foreach (var co in _coroutines.ToArray())
 				if (!co.owner || !co.owner.gameObject.activeInHierarchy)
 					_coroutines.Remove(co);
-				else if (co.frame < Time.frameCount && !(co.wait is Coroutine w && !w.done))
+				else if (co.frame < Time.frameCount)
 					Step(co);
 			Go.UpdateTweens(deltaTime);
 		}
@@ -67,8 +66,7 @@ namespace UnityEngine
 					method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 				_messages[key] = method;
 			}
-			if (method?.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null) is IEnumerator routine)
-				((MonoBehaviour)c).StartCoroutine(routine);
+			method?.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null);
 		}
 
 		internal static void Awaken(Component c)
@@ -104,26 +102,17 @@ namespace UnityEngine
 			objects.Remove(go);
 		}
 
+		// Runs the routine to its next yield, which resumes it next frame.
 		internal static void Step(Coroutine co)
 		{
-			while (co.stack.Count > 0)
+			if (co.routine.MoveNext())
 			{
-				var e = co.stack.Peek();
-				if (!e.MoveNext())
-					co.stack.Pop();
-				else if (e.Current is IEnumerator nested)
-					co.stack.Push(nested);
-				else
-				{
-					co.wait = e.Current;
-					co.frame = Time.frameCount;
-					if (!_coroutines.Contains(co))
-						_coroutines.Add(co);
-					return;
-				}
+				co.frame = Time.frameCount;
+				if (!_coroutines.Contains(co))
+					_coroutines.Add(co);
 			}
-			co.done = true;
-			_coroutines.Remove(co);
+			else
+				_coroutines.Remove(co);
 		}
 
 		// Instantiate: clones the whole tree of the original's GameObject and returns the matching clone.
@@ -137,7 +126,7 @@ namespace UnityEngine
 			foreach (var (from, to) in pairs)
 				for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
 					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || t.Assembly == typeof(Engine).Assembly))
+						if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (f.IsPublic || t.Assembly == typeof(Engine).Assembly))
 							f.SetValue(to, Remap(f.GetValue(from), map));
 			if (parent != null)
 				copy.transform.SetParent(parent, false);
@@ -166,26 +155,10 @@ namespace UnityEngine
 			return copy;
 		}
 
-		// References into the cloned tree point to the clones; arrays and lists are copied.
+		// References into the cloned tree point to the clones.
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
-			if (value is Object o)
-				return map.TryGetValue(o, out var m) ? m : o;
-			if (value is Array a)
-			{
-				var n = (Array)a.Clone();
-				for (int i = 0; i < n.Length; i++)
-					n.SetValue(Remap(a.GetValue(i), map), i);
-				return n;
-			}
-			if (value is IList l && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
-			{
-				var n = (IList)Activator.CreateInstance(value.GetType());
-				foreach (var item in l)
-					n.Add(Remap(item, map));
-				return n;
-			}
-			return value;
+			return value is Object o && map.TryGetValue(o, out var m) ? m : value;
 		}
 	}
 }

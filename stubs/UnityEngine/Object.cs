@@ -53,7 +53,6 @@ namespace UnityEngine
 		internal bool _active = true;
 
 		public Transform transform { get; private set; }
-		public GameObject gameObject => this;
 		public bool activeSelf => _active;
 		public bool activeInHierarchy => _active && (transform._parent == null || transform._parent.gameObject.activeInHierarchy);
 
@@ -122,11 +121,10 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		// Runs to the first yield now; yield null resumes next frame, a nested IEnumerator runs inline.
+		// Runs to the first yield now; yield null resumes next frame.
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			var c = new Coroutine { owner = this };
-			c.stack.Push(routine);
+			var c = new Coroutine { owner = this, routine = routine };
 			Engine.Step(c);
 			return c;
 		}
@@ -135,15 +133,8 @@ namespace UnityEngine
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal object wait;
+		internal IEnumerator routine;
 		internal int frame;
-		internal bool done;
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute
-	{
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

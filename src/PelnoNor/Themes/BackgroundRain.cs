@@ -7,11 +7,6 @@ namespace PelnoNor.Themes
 	/// </summary>
 	public class BackgroundRain : MonoBehaviour
 	{
-		public bool shown
-		{
-			get { return gameObject.activeSelf; }
-		}
-
 		public void Show()
 		{
 			gameObject.SetActive(true);
