@@ -50,6 +50,7 @@ namespace UnityEngine
 			AudioSource.played.Clear();
 			Go.Clear();
 			MNPopup.Clear();
+			PlayerPrefs.Clear();
 		}
 
 		// Components of active objects, snapshot taken lazily per object so changes mid-frame are safe.

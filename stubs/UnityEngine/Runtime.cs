@@ -70,6 +70,12 @@ namespace UnityEngine
 		static string _file;
 		static Dictionary<string, string> _values;
 
+		internal static void Clear()
+		{
+			_file = null;
+			_values = null;
+		}
+
 		static Dictionary<string, string> Values
 		{
 			get
