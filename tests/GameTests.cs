@@ -60,12 +60,12 @@ public abstract class SceneTest : IDisposable
 
 	/// <summary>
 	/// An unfound word no other word could be taken for on the way: its text is unique and no
-	/// other unfound word begins it.
+	/// other unfound word begins it; null when none fits.
 	/// </summary>
-	protected static Word Pick()
+	protected static Word Pick(Func<Word, bool> fits = null)
 	{
 		var words = Puzzle.Words;
-		return words.First(w => !w.Found && !words.Any(o => o != w && !o.Found && w.ToString().StartsWith(o.ToString())));
+		return words.FirstOrDefault(w => !w.Found && (fits == null || fits(w)) && !words.Any(o => o != w && !o.Found && w.ToString().StartsWith(o.ToString())));
 	}
 
 	protected string Drag(Word word, bool bent)
@@ -97,7 +97,11 @@ public class MainScreenTests : SceneTest
 		Assert.Equal("Word Search", Settings.textCurrentWord.text);
 		Assert.Equal("Classic", Card);
 		Assert.False(driver.scene.buttonResume.interactable);
-		Assert.True(driver.scene.screenManager.backgroundRain.gameObject.activeSelf);
+		var rain = driver.scene.screenManager.backgroundRain.gameObject;
+		Run("play");
+		Assert.False(rain.activeSelf);
+		Run("back");
+		Assert.True(rain.activeSelf);
 	}
 
 	[Fact]
@@ -156,7 +160,8 @@ public class MainScreenTests : SceneTest
 		Run("play");
 		Solve();
 		var output = Run("sharescore");
-		Assert.Contains("Share: I solved a Word Search puzzle in", output);
+		var seconds = Regex.Match(driver.scene.gameOverScreen.textSolvedIn.text, ">(\\d+)<").Groups[1].Value;
+		Assert.Contains("Share: I solved a Word Search puzzle in " + seconds + " seconds!", output);
 		Assert.True(File.Exists(Regex.Match(output, "Share image: (.*)").Groups[1].Value.Trim()));
 		output = Run("back", "share");
 		Assert.Contains("Share: Play Word Search with me!", output);
@@ -198,15 +203,23 @@ public class GameScreenTests : SceneTest
 		Assert.True(ListItems().Single(i => i.GetComponent<Text>().text == word.ToString()).found);
 		Assert.Equal("1 / " + Puzzle.Words.Count, Settings.textWordsLeft.text);
 		Assert.Single(DataManager.current.LoadSavedGame(out _, out _, out _).Words, w => w.Found);
-		Run("drag 0,0 1,0");
+		// Three cells of a row whose letters are no listed word.
+		string Row(int y) => string.Concat(Enumerable.Range(0, 3).Select(x => ((RectPuzzle)Puzzle).GetLetter(new RectPoint(x, y))));
+		int row = Enumerable.Range(0, 6).First(y => !Puzzle.Words.Any(w => w.ToString() == Row(y)));
+		Run($"drag 0,{row} 2,{row}");
 		Assert.Single(FoundWords());
+		Assert.Equal("1 / " + Puzzle.Words.Count, Settings.textWordsLeft.text);
 	}
 
 	[Fact]
 	public void BentWords_DraggedOnSnake_TappedOnHexagon()
 	{
 		Run("next", "play");
-		var word = Pick();
+		static RectPoint P(WSCell c) => (RectPoint)c.Point;
+		Word word;
+		// A word that bends (its steps differ); a new puzzle while none does.
+		while ((word = Pick(w => w.Cells.Zip(w.Cells.Skip(1), (a, b) => (P(b).X - P(a).X, P(b).Y - P(a).Y)).Distinct().Count() > 1)) == null)
+			Run("new");
 		Drag(word, true);
 		Assert.Contains(word.ToString(), FoundWords());
 
@@ -231,6 +244,16 @@ public class GameScreenTests : SceneTest
 	{
 		Run("prev", "play");
 		var word = Pick();
+		// Held on all but the last letter, the selected cells grow.
+		Input.mouseHeld = true;
+		foreach (var cell in new[] { word.FirstCell, word.Cells[^2] })
+		{
+			Input.mousePosition = Driver.CellScreenPosition(Name(cell.Point)).Value;
+			Run("wait 0.5");
+		}
+		Assert.Equal(word.Cells.SkipLast(1).Select(c => Name(c.Point)).Order(), Driver.Cells().Where(c => c.transform.localScale.x > 1.05f).Select(c => Name(c.Point)).Order());
+		Input.mouseHeld = false;
+		Run("wait 1");
 		Drag(word, false);
 		Assert.Contains(word.ToString(), FoundWords());
 		Assert.All(Driver.Cells(), c => Assert.Equal(1f, c.transform.localScale.x, 0.01f));
@@ -277,6 +300,7 @@ public class GameScreenTests : SceneTest
 		Assert.Contains("Ad: interstitial shown", outputs[1]);
 		Assert.DoesNotContain("Popup:", outputs[1]);
 		Assert.Contains("Popup: Rate Word Search", outputs[2]);
+		Assert.DoesNotContain("Ad: interstitial shown", outputs[2]);
 	}
 
 	[Fact]

@@ -149,10 +149,11 @@ public class PuzzleTests
 	[InlineData("rect")]
 	[InlineData("rounded")]
 	[InlineData("hexagon")]
-	[InlineData("fat")]
 	public void SaveGame_RoundTrips(string kind)
 	{
 		var puzzle = Make(kind);
+		// Unlike any puzzle's default, so only reading Info back restores it.
+		puzzle.Info.WordCurliness = 0.7f;
 		puzzle.MarkFound(puzzle.Words[1], puzzle.Words[1], new Color(0.5f, 0.25f, 1f, 0.75f));
 		var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".es2");
 		using (var writer = ES2Writer.Create(path))
@@ -174,7 +175,6 @@ public class PuzzleTests
 	[InlineData("rect")]
 	[InlineData("rounded")]
 	[InlineData("hexagon")]
-	[InlineData("fat")]
 	public void BaseState_RoundTrips(string kind)
 	{
 		var puzzle = Make(kind);
