@@ -83,7 +83,7 @@ public class MultiLineSelection : WordSelection
 
 		// Lines left over from a longer earlier selection are hidden, not destroyed. With 0 or 1
 		// cells every line is hidden.
-		for ( int i = cells.Count - 1; i < linesCount; i++ )
+		for ( int i = Mathf.Max( cells.Count - 1, 0 ); i < linesCount; i++ )
 		{
 			_lines[ i ].active = false;
 		}

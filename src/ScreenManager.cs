@@ -82,7 +82,7 @@ public class ScreenManager : MonoBehaviour
 		_bottomBarTween = new GoTween(bottomPanel, animBottomBarDuration,
 			new GoTweenConfig()
 				.onBegin(t => this.bottomButtonPanel.gameObject.SetActive(true))
-				.onComplete(t => this.bottomButtonPanel.gameObject.SetActive(t.isReversed))
+				.onComplete(t => this.bottomButtonPanel.gameObject.SetActive(!t.isReversed))
 				.setEaseType(GoEaseType.QuadOut)
 				.anchoredPosition(new Vector2(0f, 0f))) {autoRemoveOnComplete = false};
 		Go.addTween(_bottomBarTween);

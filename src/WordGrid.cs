@@ -432,6 +432,8 @@ public abstract class WordGrid<TPuzzle,TPoint> : WordGrid, IGridWorldConverter<L
 		if (word == null)
 			return false;
 
+		// Drops any unfinished selection before the revealed word takes its place.
+		OnDragFinished();
 		this._currentWord = word;
 		_currentSelection = this.CreateSelection();
 

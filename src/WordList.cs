@@ -61,7 +61,7 @@ public class WordList : MonoBehaviour
 		// Waits one frame so the layout has the new items before scrolling.
 		yield return null;
 		_scrollRect.horizontalNormalizedPosition = 0;
-		_scrollRect.verticalNormalizedPosition = 0;
+		_scrollRect.verticalNormalizedPosition = 1;
 	}
 
 	public void UpdateWord(Word word)

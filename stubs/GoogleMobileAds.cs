@@ -34,6 +34,8 @@ namespace GoogleMobileAds.Api
 			_loaded = false;
 			Console.WriteLine("Ad: interstitial shown");
 		}
+
+		public void Destroy() { }
 	}
 
 	public class BannerView

@@ -3,11 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Gamelogic.Grids;
 using PelnoNor.WordSearch;
 using UnityEngine;
 using UnityEngine.UI;
+using Vectrosity;
 using Xunit;
 
 [CollectionDefinition("Scene", DisableParallelization = true)]
@@ -98,10 +100,13 @@ public class MainScreenTests : SceneTest
 		Assert.Equal("Classic", Card);
 		Assert.False(driver.scene.buttonResume.interactable);
 		var rain = driver.scene.screenManager.backgroundRain.gameObject;
+		var bottomButtons = driver.scene.screenManager.bottomButtonPanel.gameObject;
 		Run("play");
 		Assert.False(rain.activeSelf);
+		Assert.True(bottomButtons.activeSelf);
 		Run("back");
 		Assert.True(rain.activeSelf);
+		Assert.False(bottomButtons.activeSelf);
 	}
 
 	[Fact]
@@ -237,6 +242,16 @@ public class GameScreenTests : SceneTest
 		Assert.Equal(text.Substring(0, 1), Settings.textCurrentWord.text);
 		Run(names.Skip(1).Select(n => "tap " + n).ToArray());
 		Assert.Contains(text, FoundWords());
+
+		// Lines of a longer selection are hidden when it empties.
+		var grid = GridManager.current.currentWordGrid;
+		var map = (IMap3D<FlatHexPoint>)typeof(WordGrid<FlatHexPuzzle, FlatHexPoint>).GetField("gridMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid);
+		var selection = new MultiLineSelection(grid.transform, 1f, 0f);
+		selection.SetCells(Driver.Cells().Take(3).ToList(), map);
+		selection.SetCells(new List<LetterCell>(), map);
+		var lines = (List<VectorLine>)typeof(MultiLineSelection).GetField("_lines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(selection);
+		Assert.Equal(2, lines.Count);
+		Assert.All(lines, l => Assert.False(l.active));
 	}
 
 	[Fact]

@@ -22,7 +22,11 @@ namespace PelnoNor.Utils
 				requestBuilder.AddTestDevice(testDeviceIds);
 			}
 
-			// Each load replaces the previous interstitial reference.
+			// Each load replaces the previous interstitial, which is destroyed first.
+			if (_interstitial != null)
+			{
+				_interstitial.Destroy();
+			}
 			_interstitial = new InterstitialAd(adUnitId);
 			_interstitial.LoadAd(requestBuilder.Build());
 		}
