@@ -53,16 +53,16 @@ public class GameOverScreen : TweenSlideGUIScreen
 
 	protected override void OnAppeared()
 	{
-		bool shownRateAppDialog = true;
+		bool rateAppDialogNotShown = true;
 
 		if (IsRateAppStep(DataManager.current.totalGridsSolved))
 		{
 			// Holds true when no rate dialog was shown, so an interstitial never stacks on top of
 			// the rating prompt.
-			shownRateAppDialog = !App.current.ShowRateAppDialog(false);
+			rateAppDialogNotShown = !App.current.ShowRateAppDialog(false);
 		}
 
-		if (shownRateAppDialog && DataManager.current.totalGridsSolved >= App.current.minGridsSolvedBeforeInterstitials)
+		if (rateAppDialogNotShown && DataManager.current.totalGridsSolved >= App.current.minGridsSolvedBeforeInterstitials)
 		{
 			AdsManager.current.ShowInterstitialIfReady();
 		}

@@ -238,12 +238,12 @@ public abstract class WordGrid<TPuzzle,TPoint> : WordGrid, IGridWorldConverter<L
 		// resulting scale.
 		var scaleInfo = ComputeOptimalCellScaleInfo(grid, mapHelper.Map);
 
-		PuzzleMapHelper<TPoint> map2 = new PuzzleMapHelper<TPoint>();
-		map2.Initialize(p, grid, cellSize, availableBounds, scaleInfo.CellScale);
+		PuzzleMapHelper<TPoint> scaledMapHelper = new PuzzleMapHelper<TPoint>();
+		scaledMapHelper.Initialize(p, grid, cellSize, availableBounds, scaleInfo.CellScale);
 
 		if (useAsPuzzleSettings)
 		{
-			this._mapHelper = map2;
+			this._mapHelper = scaledMapHelper;
 			this.cellGrid = grid;
 			// The unscaled map is kept because cells sit under this transform, whose localScale
 			// supplies the scale.

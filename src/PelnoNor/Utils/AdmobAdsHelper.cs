@@ -17,9 +17,9 @@ namespace PelnoNor.Utils
 		public void LoadInterstitial(string adUnitId)
 		{
 			var requestBuilder = new AdRequest.Builder();
-			foreach (string testDeviceIds in _testDeviceIds)
+			foreach (string testDeviceId in _testDeviceIds)
 			{
-				requestBuilder.AddTestDevice(testDeviceIds);
+				requestBuilder.AddTestDevice(testDeviceId);
 			}
 
 			// Each load replaces the previous interstitial, which is destroyed first.
@@ -49,9 +49,9 @@ namespace PelnoNor.Utils
 		public void ShowBanner(string admobUnitId, AdSize adSize, AdPosition adPosition)
 		{
 			var requestBuilder = new AdRequest.Builder();
-			foreach (string testDeviceIds in _testDeviceIds)
+			foreach (string testDeviceId in _testDeviceIds)
 			{
-				requestBuilder.AddTestDevice(testDeviceIds);
+				requestBuilder.AddTestDevice(testDeviceId);
 			}
 
 			// Only one banner exists at a time; the previous one is hidden and destroyed first.

@@ -123,7 +123,7 @@ namespace PelnoNor.WordSearch {
 
 			// One less letter of maximum length per hundred free cells; 250 cells give 2, so max
 			// length drops by 0 or 1 at random.
-			int addFormattedWordAntiFreeze = initialEmptyCellsCount / 100;
+			int maxLengthReduction = initialEmptyCellsCount / 100;
 
 			int loopCount = 0;
 			// The loop also ends after MaxLoopCount tries, so a grid that cannot be filled still
@@ -136,7 +136,7 @@ namespace PelnoNor.WordSearch {
 				// Tries every direction, starting from a random one, until one yields a word.
 				for (int i = 0; i < countDirections; i++) {
 					var dir = GridDirections[(i + directionIndex) % countDirections];
-					if (FindWordForCell(cell, dir, addFormattedWordAntiFreeze)) {
+					if (FindWordForCell(cell, dir, maxLengthReduction)) {
 						break;
 					}
 				}
