@@ -38,7 +38,7 @@ public class DifficultySlider : MonoBehaviour
 
             UpdateGroupsSpacing();
             // Slider values run from 0 to levels - 1, so each whole value lines up with one dot.
-            _slider.maxValue = (float)(_levelsDisplayed - 1);
+            _slider.maxValue = _levelsDisplayed - 1;
         }
     }
 

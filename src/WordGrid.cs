@@ -687,7 +687,7 @@ public abstract class WordGrid<TPuzzle,TPoint> : WordGrid, IGridWorldConverter<L
 		this.AnimateWordFound(selectedWord);
 		
 		GridGlobalSettings.current.PlaySoundWordFound(
-			(float)puzzle.Words.Count(w => w.Found) / (float)puzzle.Words.Count);
+			(float)puzzle.Words.Count(w => w.Found) / puzzle.Words.Count);
 
 		if (puzzle.IsCompleted)
 		{
@@ -724,7 +724,7 @@ public abstract class WordGrid<TPuzzle,TPoint> : WordGrid, IGridWorldConverter<L
 
 		if (_isExtendedCharset)
 		{
-			var animatedTextCurr = (TextMesh)Instantiate(GridGlobalSettings.current.animatedTextTMPrefab);
+			var animatedTextCurr = Instantiate(GridGlobalSettings.current.animatedTextTMPrefab);
 			animatedTextCurr.transform.localScale = Vector3.one;
 			animatedTextCurr.transform.localPosition = worldPos.AddY(0.1f);
 			animatedTextCurr.text = word.ToString();
@@ -733,7 +733,7 @@ public abstract class WordGrid<TPuzzle,TPoint> : WordGrid, IGridWorldConverter<L
 		}
 		else
 		{
-			var animatedTextCurr = (TMPro.TextMeshPro)Instantiate(GridGlobalSettings.current.animatedTextPrefab);
+			var animatedTextCurr = Instantiate(GridGlobalSettings.current.animatedTextPrefab);
 			animatedTextCurr.transform.localScale = Vector3.one;
 			animatedTextCurr.transform.localPosition = worldPos.AddY(0.1f);
 			animatedTextCurr.text = word.ToString();

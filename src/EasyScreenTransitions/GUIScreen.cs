@@ -11,7 +11,7 @@ namespace EasyScreenTransitions {
 			// Looks up the parent Canvas once, then caches it.
 			get {
 			    return _parentCanvas ?? 
-                        (_parentCanvas = Assets.Scripts.Utils.TransformExtensions.GetComponentInParentOnlyAlways<Canvas>(transform));
+                        (_parentCanvas = transform.GetComponentInParentOnlyAlways<Canvas>());
 			}
 		}
 

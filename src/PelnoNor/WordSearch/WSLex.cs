@@ -217,7 +217,7 @@ namespace PelnoNor.WordSearch {
 			
 			public char GenerateRandomLetter() {
 				// Simple charset filler letters are A to Z.
-				return (char)(('A') + Random.Next(0, 26));
+				return (char)('A' + Random.Next(0, 26));
 			}
 			
 			// node
@@ -240,7 +240,7 @@ namespace PelnoNor.WordSearch {
 
 				public static char
 					GetLetter(int n) {
-					return (char) ((int) ('A') + (n & 0x1f));
+					return (char) ('A' + (n & 0x1f));
 				}
 
 				public static bool
@@ -260,7 +260,7 @@ namespace PelnoNor.WordSearch {
 
 				public static int
 					SetLetter(int n, char letter) {
-					return n | (letter - (int) ('A'));
+					return n | (letter - 'A');
 				}
 
 				public static int
